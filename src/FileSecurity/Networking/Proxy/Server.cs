@@ -1,0 +1,103 @@
+using System;
+using System.Net.Sockets;
+
+namespace MelroLia.FileSecurity.Networking.Proxy
+{
+    class Server
+    {
+        private Socket ServerSocket;
+        private byte[] ServerBuffer;
+
+        private Listener ClientSocket;
+
+        public Server(Listener HandleSocket)
+        {
+            try
+            {
+                ClientSocket = HandleSocket;
+
+                var IP = System.Net.IPAddress.Parse(GLB.LoginIP);
+                var Port = new System.Net.IPEndPoint(IP, MelroLia.Properties.Settings.Default.ProxyPort);
+
+                ServerSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                ServerSocket.BeginConnect(Port, new AsyncCallback(Connected), ServerSocket);
+            }
+            catch (Exception ex)
+            {
+                Utility.Error(ex.Message);
+            }
+        }
+
+        private void Connected(IAsyncResult Result)
+        {
+            try
+            {
+                ServerSocket.EndConnect(Result);
+
+                ServerBuffer = new byte[Properties.Settings.Default.ByteSize];
+                ServerSocket.BeginReceive(ServerBuffer, 0, ServerBuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), ServerSocket);
+            }
+            catch (Exception ex)
+            {
+                Utility.Error(ex.Message);
+            }
+        }
+
+        private void ReceiveMessage(IAsyncResult Result)
+        {
+            try
+            {
+                var Length = ServerSocket.EndReceive(Result);
+                Array.Resize(ref ServerBuffer, Length);
+                ServerBuffer = Crypto.Decrypt(ServerBuffer, Properties.Settings.Default.EncryptionKey);
+
+
+                if (Length == 0)
+                {
+                    Shutdown();
+                }
+                else
+                {                    
+                    ClientSocket.Send(ServerBuffer);
+
+                    ServerBuffer = new byte[Properties.Settings.Default.ByteSize];
+                    ServerSocket.BeginReceive(ServerBuffer, 0, ServerBuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), ServerSocket);
+                }
+            }
+            catch (Exception ex)
+            {
+                Utility.Error(ex.Message);
+            }
+        }
+
+        public void Send(byte[] Buffer)
+        {
+            try
+            {
+                Buffer = Crypto.Encrypt(Buffer, Properties.Settings.Default.EncryptionKey);
+                ServerSocket.BeginSend(Buffer, 0, Buffer.Length, SocketFlags.None, new AsyncCallback(MessageSent), ServerSocket);
+            }
+            catch { }
+        }
+
+        private void MessageSent(IAsyncResult Result)
+        {
+            try
+            {
+                ServerSocket.EndSend(Result);
+            }
+            catch { }
+        }
+
+        private void Shutdown()
+        {
+            try
+            {
+                ServerSocket.Shutdown(SocketShutdown.Both);
+                ServerSocket.Close();
+                if (ClientSocket != null) ServerSocket.Dispose();
+            }
+            catch { }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelroLia.MainForm
+{
+    public enum UIMethod : int
+    {
+        Finish = 2,
+        Version = 3
+    }
+}

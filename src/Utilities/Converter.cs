@@ -1,0 +1,16 @@
+using System.Text;
+
+namespace MelroLia.Utilities
+{
+    public static class Converter
+    {
+        public static byte[] GetBytes(string str)
+        {
+            return Encoding.UTF8.GetBytes(str);
+        }
+        public static string GetString(byte[] bytes)
+        {
+            return Encoding.UTF8.GetString(bytes);
+        }
+    }
+}
