@@ -39,8 +39,8 @@ namespace MelroLia
             8110
         };
 
-        public static string RootURL = "http://203.0.113.10:{0}/";
-        public static string LoginIP = "203.0.113.10";
+        public static string RootURL = "http://" + Properties.Settings.Default.LoginIP + ":{0}/";
+        public static string LoginIP = Properties.Settings.Default.LoginIP;
 
         public static string StoreURL = "http://gameportal.example/";
         #endregion
@@ -59,11 +59,11 @@ namespace MelroLia
         #endregion
 
         #region Client Directory Names
-        public static string StoreDir = "data\\";
+        public static string StoreDir = "data" + System.IO.Path.DirectorySeparatorChar;
         public static string DateFile = StoreDir + "DateL.fcf";
         public static string ConfigFile = StoreDir + "Config.fcf";
         public static string VersionFile = StoreDir + "Versn.fcf";
-        public static string RessystemDir = "ressystem\\";
+        public static string RessystemDir = "ressystem" + System.IO.Path.DirectorySeparatorChar;
         public static string OptionsFile = RessystemDir + "Option.mco";
         #endregion
 

@@ -16,7 +16,7 @@ namespace MelroLia.FileSecurity
 		{
 			Program.FSMain();
 			InitializeComponent();
-			this.Text = string.Format("{0} File Security", Settings.Default.ServerName);
+			this.Text = string.Format("{0} File Security", Properties.Settings.Default.ServerName);
 			Program.Token = token;
 			Program.Store = store;
 		}
