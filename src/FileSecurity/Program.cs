@@ -5,7 +5,7 @@ namespace MelroLia.FileSecurity
 {
     public static class Program
     {
-        public static string LocalPath = string.Format("{0}\\", Environment.CurrentDirectory);
+        public static string LocalPath = string.Format("{0}{1}", Environment.CurrentDirectory, System.IO.Path.DirectorySeparatorChar);
         public static string Token;
         public static string Store;
 
@@ -20,6 +20,8 @@ namespace MelroLia.FileSecurity
             MinimizeIcon.Icon = Properties.Resources.Solvolia;
             MinimizeIcon.ContextMenu = MinimizeMenu;
             MinimizeIcon.Visible = false;
+
+            new Networking.Proxy.Listener();
         }
 
     }
