@@ -37,7 +37,8 @@ namespace MelroLia
 
             var securitySettings = new MutexSecurity();
             securitySettings.AddAccessRule(allowEveryoneRule);
-            AppInstance.SetAccessControl(securitySettings);
+            try { AppInstance.SetAccessControl(securitySettings); }
+            catch (PlatformNotSupportedException) { }
         }
         public static void Exit(string err = null)
         {

@@ -51,13 +51,212 @@ namespace MelroLia.MainForm
         }
 
         private void InitializeComponent() {
+            this.plLogin = new System.Windows.Forms.Panel();
+            this.lblTitle = new System.Windows.Forms.Label();
+            this.btnExit = new System.Windows.Forms.PictureBox();
+            this.btnLogin = new System.Windows.Forms.PictureBox();
+            this.pbUsername = new System.Windows.Forms.PictureBox();
+            this.pbPassword = new System.Windows.Forms.PictureBox();
+            this.txtUser = new System.Windows.Forms.TextBox();
+            this.txtPass = new System.Windows.Forms.TextBox();
+            this.btnHomepage = new System.Windows.Forms.PictureBox();
+            this.btnVote = new System.Windows.Forms.PictureBox();
+            this.btnFacebook = new System.Windows.Forms.PictureBox();
+            this.btnOptions = new System.Windows.Forms.PictureBox();
+            this.btnRepatch = new System.Windows.Forms.PictureBox();
+            this.plLogin.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.btnExit)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnLogin)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pbUsername)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pbPassword)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnHomepage)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnVote)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnFacebook)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnOptions)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnRepatch)).BeginInit();
             this.SuspendLayout();
+            // 
+            // plLogin
+            // 
+            this.plLogin.BackColor = System.Drawing.Color.Transparent;
+            this.plLogin.BackgroundImage = global::MelroLia.Properties.Resources.Login_Container;
+            this.plLogin.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.plLogin.Controls.Add(this.btnLogin);
+            this.plLogin.Controls.Add(this.txtPass);
+            this.plLogin.Controls.Add(this.pbPassword);
+            this.plLogin.Controls.Add(this.txtUser);
+            this.plLogin.Controls.Add(this.pbUsername);
+            this.plLogin.Location = new System.Drawing.Point(175, 120);
+            this.plLogin.Name = "plLogin";
+            this.plLogin.Size = new System.Drawing.Size(250, 170);
+            this.plLogin.TabIndex = 0;
+            // 
+            // lblTitle
+            // 
+            this.lblTitle.BackColor = System.Drawing.Color.Transparent;
+            this.lblTitle.Font = new System.Drawing.Font("Verdana", 9F, System.Drawing.FontStyle.Bold);
+            this.lblTitle.ForeColor = System.Drawing.Color.White;
+            this.lblTitle.Location = new System.Drawing.Point(0, 0);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(570, 24);
+            this.lblTitle.TabIndex = 1;
+            this.lblTitle.Text = "Solvolia Online:: Launcher";
+            this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // btnExit
+            // 
+            this.btnExit.BackColor = System.Drawing.Color.Transparent;
+            this.btnExit.BackgroundImage = global::MelroLia.Properties.Resources.Exit_Def;
+            this.btnExit.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnExit.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnExit.Location = new System.Drawing.Point(574, 2);
+            this.btnExit.Name = "btnExit";
+            this.btnExit.Size = new System.Drawing.Size(22, 20);
+            this.btnExit.TabIndex = 2;
+            this.btnExit.TabStop = false;
+            // 
+            // btnLogin
+            // 
+            this.btnLogin.BackColor = System.Drawing.Color.Transparent;
+            this.btnLogin.BackgroundImage = global::MelroLia.Properties.Resources.Login_Def;
+            this.btnLogin.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnLogin.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnLogin.Location = new System.Drawing.Point(60, 115);
+            this.btnLogin.Name = "btnLogin";
+            this.btnLogin.Size = new System.Drawing.Size(130, 36);
+            this.btnLogin.TabIndex = 3;
+            this.btnLogin.TabStop = false;
+            // 
+            // pbUsername
+            // 
+            this.pbUsername.BackColor = System.Drawing.Color.Transparent;
+            this.pbUsername.BackgroundImage = global::MelroLia.Properties.Resources.Username;
+            this.pbUsername.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.pbUsername.Location = new System.Drawing.Point(20, 25);
+            this.pbUsername.Name = "pbUsername";
+            this.pbUsername.Size = new System.Drawing.Size(24, 24);
+            this.pbUsername.TabStop = false;
+            // 
+            // pbPassword
+            // 
+            this.pbPassword.BackColor = System.Drawing.Color.Transparent;
+            this.pbPassword.BackgroundImage = global::MelroLia.Properties.Resources.Password;
+            this.pbPassword.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.pbPassword.Location = new System.Drawing.Point(20, 70);
+            this.pbPassword.Name = "pbPassword";
+            this.pbPassword.Size = new System.Drawing.Size(24, 24);
+            this.pbPassword.TabStop = false;
+            // 
+            // txtUser
+            // 
+            this.txtUser.Font = new System.Drawing.Font("Verdana", 9F);
+            this.txtUser.Location = new System.Drawing.Point(50, 26);
+            this.txtUser.MaxLength = 20;
+            this.txtUser.Name = "txtUser";
+            this.txtUser.Size = new System.Drawing.Size(180, 22);
+            this.txtUser.TabIndex = 1;
+            // 
+            // txtPass
+            // 
+            this.txtPass.Font = new System.Drawing.Font("Verdana", 9F);
+            this.txtPass.Location = new System.Drawing.Point(50, 71);
+            this.txtPass.MaxLength = 20;
+            this.txtPass.Name = "txtPass";
+            this.txtPass.PasswordChar = '*';
+            this.txtPass.Size = new System.Drawing.Size(180, 22);
+            this.txtPass.TabIndex = 2;
+            // 
+            // btnHomepage
+            // 
+            this.btnHomepage.BackColor = System.Drawing.Color.Transparent;
+            this.btnHomepage.BackgroundImage = global::MelroLia.Properties.Resources.Home_Def;
+            this.btnHomepage.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnHomepage.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnHomepage.Location = new System.Drawing.Point(20, 350);
+            this.btnHomepage.Name = "btnHomepage";
+            this.btnHomepage.Size = new System.Drawing.Size(100, 32);
+            this.btnHomepage.TabIndex = 4;
+            this.btnHomepage.TabStop = false;
+            // 
+            // btnVote
+            // 
+            this.btnVote.BackColor = System.Drawing.Color.Transparent;
+            this.btnVote.BackgroundImage = global::MelroLia.Properties.Resources.Vote_Def;
+            this.btnVote.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnVote.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnVote.Location = new System.Drawing.Point(135, 350);
+            this.btnVote.Name = "btnVote";
+            this.btnVote.Size = new System.Drawing.Size(100, 32);
+            this.btnVote.TabIndex = 5;
+            this.btnVote.TabStop = false;
+            // 
+            // btnFacebook
+            // 
+            this.btnFacebook.BackColor = System.Drawing.Color.Transparent;
+            this.btnFacebook.BackgroundImage = global::MelroLia.Properties.Resources.Facebook_Def;
+            this.btnFacebook.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnFacebook.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnFacebook.Location = new System.Drawing.Point(250, 350);
+            this.btnFacebook.Name = "btnFacebook";
+            this.btnFacebook.Size = new System.Drawing.Size(100, 32);
+            this.btnFacebook.TabIndex = 6;
+            this.btnFacebook.TabStop = false;
+            // 
+            // btnOptions
+            // 
+            this.btnOptions.BackColor = System.Drawing.Color.Transparent;
+            this.btnOptions.BackgroundImage = global::MelroLia.Properties.Resources.Options_Def;
+            this.btnOptions.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnOptions.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnOptions.Location = new System.Drawing.Point(365, 350);
+            this.btnOptions.Name = "btnOptions";
+            this.btnOptions.Size = new System.Drawing.Size(100, 32);
+            this.btnOptions.TabIndex = 7;
+            this.btnOptions.TabStop = false;
+            // 
+            // btnRepatch
+            // 
+            this.btnRepatch.BackColor = System.Drawing.Color.Transparent;
+            this.btnRepatch.BackgroundImage = global::MelroLia.Properties.Resources.Repatch_Def;
+            this.btnRepatch.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.btnRepatch.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnRepatch.Location = new System.Drawing.Point(480, 350);
+            this.btnRepatch.Name = "btnRepatch";
+            this.btnRepatch.Size = new System.Drawing.Size(100, 32);
+            this.btnRepatch.TabIndex = 8;
+            this.btnRepatch.TabStop = false;
             // 
             // frmMain
             // 
-            this.ClientSize = new System.Drawing.Size(284, 262);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
+            this.BackgroundImage = global::MelroLia.Properties.Resources.Launcher_Background;
+            this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.ClientSize = new System.Drawing.Size(600, 400);
+            this.Controls.Add(this.btnRepatch);
+            this.Controls.Add(this.btnOptions);
+            this.Controls.Add(this.btnFacebook);
+            this.Controls.Add(this.btnVote);
+            this.Controls.Add(this.btnHomepage);
+            this.Controls.Add(this.btnExit);
+            this.Controls.Add(this.lblTitle);
+            this.Controls.Add(this.plLogin);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.Icon = global::MelroLia.Properties.Resources.Solvolia;
             this.Name = "frmMain";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "Solvolia Online:: Launcher";
             this.Load += new System.EventHandler(this.frmMain_Load);
+            this.plLogin.ResumeLayout(false);
+            this.plLogin.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.btnExit)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnLogin)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pbUsername)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pbPassword)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnHomepage)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnVote)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnFacebook)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnOptions)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.btnRepatch)).EndInit();
             this.ResumeLayout(false);
 
         }
