@@ -180,6 +180,7 @@ namespace MelroLia.Methods
                     Thread.Sleep(-1);
                 }
             }
+            catch (ThreadAbortException) { }
             catch (Exception)
             {
                 Error.Throw("Unknown instance error");
