@@ -403,6 +403,13 @@ namespace MelroLia.MainForm
             frmSec.Show();
         }
 
+        void OpenURL(string URL)
+        {
+            // Mono's shell execute hands no URL on to the desktop; its URL opener takes it.
+            try { Process.Start(URL); }
+            catch (System.ComponentModel.Win32Exception) { Process.Start("xdg-open", URL); }
+        }
+
         public void UpdateUI(UIMethod method, object obj = null)
         {
             switch (method)
@@ -449,14 +456,14 @@ namespace MelroLia.MainForm
         void btnFacebook_MouseEnter(object sender, EventArgs e) { btnFacebook.BackgroundImage = Resources.Facebook_Enter; }
         void btnFacebook_Click(object sender, EventArgs e)
         {
-            string URL = GLB.FacebookURL; Process.Start(URL);
+            string URL = GLB.FacebookURL; OpenURL(URL);
         }
         void btnVote_MouseLeave(object sender, EventArgs e) { btnVote.BackgroundImage = Resources.Vote_Def; }
         void btnVote_MouseDown(object sender, MouseEventArgs e) { btnVote.BackgroundImage = Resources.Vote_MDown; }
         void btnVote_MouseEnter(object sender, EventArgs e) { btnVote.BackgroundImage = Resources.Vote_Enter; }
         void btnVote_Click(object sender, EventArgs e) { 
             string URL = GLB.VoteURL;
-            Process.Start(URL);
+            OpenURL(URL);
         }
         void btnLogin_MouseLeave(object sender, EventArgs e) { btnLogin.BackgroundImage = Resources.Login_Def; }
         void btnLogin_EnabledChanged(object sender, EventArgs e)
@@ -479,7 +486,7 @@ namespace MelroLia.MainForm
         void btnHomepage_MouseEnter(object sender, EventArgs e) { btnHomepage.BackgroundImage = Resources.Home_Enter; }
         void btnHomepage_Click(object sender, EventArgs e)
         {
-            string URL = GLB.HomeURL; Process.Start(URL);
+            string URL = GLB.HomeURL; OpenURL(URL);
         }
         void btnRepatch_MouseLeave(object sender, EventArgs e) { btnRepatch.BackgroundImage = Resources.Repatch_Def; }
         void btnRepatch_EnabledChanged(object sender, EventArgs e)
