@@ -197,6 +197,7 @@ namespace MelroLia.OptionsForm
         void CreateEventHandlers()
         {
             cbSizes.TextChanged += cbSizes_TextChanged;
+            cbSizes.SelectedIndexChanged += cbSizes_TextChanged;
             btnCancel.Click += btnCancel_Click;
             btnConfirm.Click += btnConfirm_Click;
             Load += Form_Load;
