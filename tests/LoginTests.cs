@@ -81,7 +81,6 @@ namespace MelroLia.Tests
         {
             Game.Launcher();
             var passed = new ManualResetEventSlim();
-            FileSecurity.Program.Token = "token";
             Properties.Settings.Default["CheckPort"] = Game.CheckPort;
 
             var client = new Client();
