@@ -11,8 +11,6 @@ using Ionic.Zip;
 using MelroLia.MainForm;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace MelroLia.Tests
 {
     /// <summary>
@@ -93,20 +91,26 @@ namespace MelroLia.Tests
             return main;
         }
 
-        /// <summary>Runs launcher steps in a child process (Harness), for steps that end the process.</summary>
-        public static Tuple<string, int> Child(string dir, string user, params string[] steps)
+        /// <summary>
+        /// Runs launcher steps in a child process (Harness), for steps that end the process;
+        /// asserts that they ended it as Program.Exit does, and returns the boxes it showed.
+        /// </summary>
+        public static string Child(string dir, string user, params string[] steps)
         {
             var info = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" {2} {3} {4} \"{5}\" {6}",
                 Assembly.GetExecutingAssembly().Location, dir, WebPort, CheckPort, ProxyPort, user, string.Join(" ", steps)))
             {
                 UseShellExecute = false,
-                RedirectStandardOutput = true
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
             };
             using (Process child = Process.Start(info))
             {
+                var errors = child.StandardError.ReadToEndAsync();
                 string output = child.StandardOutput.ReadToEnd();
                 child.WaitForExit();
-                return Tuple.Create(output, child.ExitCode);
+                Assert.True(child.ExitCode == 0, "exit code " + child.ExitCode + ": " + output + errors.Result);
+                return output;
             }
         }
 
@@ -192,17 +196,24 @@ namespace MelroLia.Tests
     /// <summary>Error.Throw's message boxes, read and closed as a player would.</summary>
     public static class Boxes
     {
-        public static string Next(int milliseconds = 30000)
+        /// <summary>Waits for the next box, hands its text to seen, closes it and returns the text.</summary>
+        public static string Next(int milliseconds = 30000, Action<string> seen = null)
         {
             for (int waited = 0; waited < milliseconds; waited += 100)
             {
-                Form box = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
-                if (box != null)
+                try
                 {
-                    string text = Harness.Field<string>(box, "msgbox_text");
-                    box.Invoke((MethodInvoker)box.Close);
-                    return text;
+                    Form box = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    if (box != null)
+                    {
+                        string text = Harness.Field<string>(box, "msgbox_text");
+                        if (seen != null) seen(text);
+                        box.Invoke((MethodInvoker)box.Close);
+                        return text;
+                    }
                 }
+                // The open forms change while they are read, from the threads that show them.
+                catch (Exception) { }
                 Thread.Sleep(100);
             }
             return null;
@@ -221,8 +232,10 @@ namespace MelroLia.Tests
         {
             Environment.CurrentDirectory = args[0];
             Configure(int.Parse(args[1]), int.Parse(args[2]), int.Parse(args[3]));
-            new Thread(() => { while (true) Console.WriteLine(Boxes.Next()); }) { IsBackground = true }.Start();
+            // The window first: it opens the display, which two threads at once may fail to open.
             new frmMain().txtUser.Text = args[4];
+            // Printed before the box closes: closing it may end the process.
+            new Thread(() => { while (true) Boxes.Next(30000, Console.WriteLine); }) { IsBackground = true }.Start();
 
             for (int i = 5; i < args.Length; i++)
             {

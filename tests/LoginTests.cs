@@ -93,14 +93,12 @@ namespace MelroLia.Tests
         public void SecurityCheck_MissingOrDifferentFile_IsShownAndEnds()
         {
             var missing = Game.Child(Game.NewDir(), "", "new", "MelroLia.FileSecurity.Networking.Security.Client");
-            Assert.Equal(0, missing.Item2);
-            Assert.Contains("Solvolia.exe Is Missing!", missing.Item1);
+            Assert.Contains("Solvolia.exe Is Missing!", missing);
 
             string dir = Game.NewDir();
             System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "Solvolia.exe"), "changed");
             var different = Game.Child(dir, "", "new", "MelroLia.FileSecurity.Networking.Security.Client");
-            Assert.Equal(0, different.Item2);
-            Assert.Contains("Solvolia.exe differs from the server's copy.", different.Item1);
+            Assert.Contains("Solvolia.exe differs from the server's copy.", different);
         }
 
         [Fact]

@@ -76,13 +76,12 @@ namespace MelroLia.Tests
             {
                 Game.Serve("versn.php", "0");
                 var ahead = Game.Child(dir, "", "MelroLia.Methods.Check.ConnectionAddress", "MelroLia.Methods.Check.ClientVersionFile", "MelroLia.Methods.Load.ClientVersion", "MelroLia.Methods.Check.ClientVersion");
-                Assert.Equal(0, ahead.Item2);
-                Assert.Contains("Version file has been modified.", ahead.Item1);
+                Assert.Contains("Version file has been modified.", ahead);
                 Assert.False(File.Exists(versionFile));
 
                 File.WriteAllText(versionFile, "not encrypted");
                 var garbled = Game.Child(dir, "", "MelroLia.Methods.Load.ClientVersion");
-                Assert.Contains("Version file has been modified.", garbled.Item1);
+                Assert.Contains("Version file has been modified.", garbled);
                 Assert.False(File.Exists(versionFile));
             }
             finally { Game.Serve("versn.php", "1"); }
@@ -91,10 +90,9 @@ namespace MelroLia.Tests
         [Fact]
         public void ClientMissing_EndsWithCorruptClient()
         {
-            var run = Game.Child(Game.NewDir(), "", "MelroLia.Methods.Check.ClientFile");
+            string boxes = Game.Child(Game.NewDir(), "", "MelroLia.Methods.Check.ClientFile");
 
-            Assert.Equal(0, run.Item2);
-            Assert.Contains("Your client is corrupt.", run.Item1);
+            Assert.Contains("Your client is corrupt.", boxes);
         }
 
         [Fact]
@@ -106,9 +104,8 @@ namespace MelroLia.Tests
             try
             {
                 Game.Serve("date.php", "02/02/2002");
-                var run = Game.Child(dir, "", "MelroLia.Methods.Check.ConnectionAddress", "MelroLia.Methods.Check.LauncherVersionFile", "MelroLia.Methods.Load.LauncherVersion", "MelroLia.Methods.Check.LauncherVersion");
+                Game.Child(dir, "", "MelroLia.Methods.Check.ConnectionAddress", "MelroLia.Methods.Check.LauncherVersionFile", "MelroLia.Methods.Load.LauncherVersion", "MelroLia.Methods.Check.LauncherVersion");
 
-                Assert.Equal(0, run.Item2);
                 Assert.Equal("old launcher", File.ReadAllText(Path.Combine(dir, GLB.LauncherExeBak)));
                 Assert.Equal("02/02/2002", Cryptor.DecryptString(File.ReadAllText(Path.Combine(dir, "data", "DateL.fcf"))));
                 Game.WaitFor(() => File.Exists(Path.Combine(dir, "Solvolia.args")), "the new launcher was not started");

@@ -67,10 +67,9 @@ namespace MelroLia.Tests
             string config = Path.Combine(Game.Dir, "data", "Config.fcf");
             File.WriteAllText(config, "USER=");
 
-            var run = Game.Child(Game.Dir, "player", "MelroLia.Program.Exit");
+            Game.Child(Game.Dir, "player", "MelroLia.Program.Exit");
             Load.User();
 
-            Assert.Equal(0, run.Item2);
             Assert.Equal("USER=player", File.ReadAllText(config));
             Assert.Equal("player", Settings.In.User);
         }
