@@ -159,13 +159,14 @@ namespace MelroLia.Tests
         public static T Run<T>(Func<T> work)
         {
             Start();
-            return (T)pump.Invoke(work);
+            IAsyncResult call = pump.BeginInvoke(work);
+            Assert.True(call.AsyncWaitHandle.WaitOne(60000), "the UI thread did not answer");
+            return (T)pump.EndInvoke(call);
         }
 
         public static void Run(Action work)
         {
-            Start();
-            pump.Invoke(work);
+            Run(() => { work(); return 0; });
         }
 
         public static void Post(Action work)
