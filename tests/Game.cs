@@ -233,7 +233,6 @@ namespace MelroLia.Tests
         {
             Environment.CurrentDirectory = args[0];
             Configure(int.Parse(args[1]), int.Parse(args[2]), int.Parse(args[3]));
-            // The window first: it opens the display, which two threads at once may fail to open.
             new frmMain().txtUser.Text = args[4];
             // Printed before the box closes: closing it may end the process.
             new Thread(() => { while (true) Boxes.Next(30000, Console.WriteLine); }) { IsBackground = true }.Start();

@@ -31,15 +31,15 @@ namespace MelroLia.Tests
                     Assert.Equal(screen.Width + "x" + screen.Height + " <", sizes.Items[0]);
                     Assert.Equal("800x600", sizes.Text);
 
-                    sizes.SelectedItem = "1024x768";
+                    sizes.SelectedItem = "1280x720";
                     Harness.Field<Button>(options, "btnConfirm").PerformClick();
                     Assert.False(options.Visible);
                 });
                 byte[] written = File.ReadAllBytes(OptionsFile);
 
                 Assert.Equal(Game.Options.Take(39), written.Take(39));
-                Assert.Equal(1024u, BitConverter.ToUInt32(written, 39));
-                Assert.Equal(768u, BitConverter.ToUInt32(written, 43));
+                Assert.Equal(1280u, BitConverter.ToUInt32(written, 39));
+                Assert.Equal(720u, BitConverter.ToUInt32(written, 43));
                 Assert.Equal(Game.Options.Skip(47), written.Skip(47));
             }
             finally { File.WriteAllBytes(OptionsFile, Game.Options); }
