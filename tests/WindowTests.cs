@@ -89,6 +89,25 @@ namespace MelroLia.Tests
         }
 
         [Fact]
+        public void TitleLabel_DragsTheWindow()
+        {
+            var main = Game.Launcher();
+            Ui.Run(() =>
+            {
+                var title = Harness.Field<Label>(main, "lblTitle");
+                Action<string, int, int> raise = (name, x, y) => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(title, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                Point start = main.Location;
+
+                raise("OnMouseDown", 10, 5);
+                raise("OnMouseMove", 70, 35);
+                raise("OnMouseUp", 10, 5);
+
+                Assert.Equal(new Point(start.X + 60, start.Y + 30), main.Location);
+            });
+        }
+
+        [Fact]
         public void Disabling_SwapsTheButtonImage()
         {
             var main = Game.Launcher();

@@ -32,6 +32,8 @@ namespace MelroLia.MainForm
 
         public static frmMain In;
         Thread mainThread;
+        bool IsDragging = false;
+        Point StartPoint = new Point(0, 0);
 
         [DllImport("user32.dll", EntryPoint = "ReleaseCapture")]
         public static extern bool ReleaseCapture();
@@ -335,6 +337,8 @@ namespace MelroLia.MainForm
             txtPass.KeyDown += new KeyEventHandler(txtPass_KeyDown);
 
             lblTitle.MouseDown += new MouseEventHandler(lblTitle_MouseDown);
+            lblTitle.MouseMove += new MouseEventHandler(lblTitle_MouseMove);
+            lblTitle.MouseUp += new MouseEventHandler(lblTitle_MouseUp);
         }
 
         void PerformLogin()
@@ -522,10 +526,27 @@ namespace MelroLia.MainForm
         {
             if (e.Button == MouseButtons.Left)
             {
-                ReleaseCapture();
-                SendMessage(Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
+                try
+                {
+                    ReleaseCapture();
+                    SendMessage(Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
+                }
+                // No user32 (Mono): the window follows the mouse until the button is released.
+                catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
+                {
+                    IsDragging = true; StartPoint = e.Location;
+                }
             }
         }
+        void lblTitle_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (IsDragging)
+            {
+                Point point = lblTitle.PointToScreen(e.Location);
+                Location = new Point(point.X - StartPoint.X, point.Y - StartPoint.Y);
+            }
+        }
+        void lblTitle_MouseUp(object sender, MouseEventArgs e) { IsDragging = false; }
         void txtUser_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Return) txtPass.Focus();
