@@ -123,7 +123,13 @@ namespace MelroLia.Tests
 
         public static void Click(Control control)
         {
-            Ui.Post(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty }));
+            Ui.Post(() => Raise(control, "OnClick", EventArgs.Empty));
+        }
+
+        /// <summary>Raises a control's event as its window does, by its On... method; call it on the UI thread.</summary>
+        public static void Raise(Control control, string method, EventArgs arguments)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { arguments });
         }
 
         public static void WaitFor(Func<bool> done, string what)

@@ -95,13 +95,11 @@ namespace MelroLia.Tests
             Ui.Run(() =>
             {
                 var title = Harness.Field<Label>(main, "lblTitle");
-                Action<string, int, int> raise = (name, x, y) => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(title, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
                 Point start = main.Location;
 
-                raise("OnMouseDown", 10, 5);
-                raise("OnMouseMove", 70, 35);
-                raise("OnMouseUp", 10, 5);
+                Game.Raise(title, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0));
+                Game.Raise(title, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 70, 35, 0));
+                Game.Raise(title, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 70, 35, 0));
 
                 Assert.Equal(new Point(start.X + 60, start.Y + 30), main.Location);
             });
