@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 
 namespace MelroLia.FileSecurity.Networking.Proxy
 {
@@ -7,6 +9,8 @@ namespace MelroLia.FileSecurity.Networking.Proxy
     {
         private Socket ServerSocket;
         private byte[] ServerBuffer;
+        private byte[] Pending = new byte[0];
+        private IAsyncResult Connecting;
 
         private Listener ClientSocket;
 
@@ -20,7 +24,7 @@ namespace MelroLia.FileSecurity.Networking.Proxy
                 var Port = new System.Net.IPEndPoint(IP, MelroLia.Properties.Settings.Default.ProxyPort);
 
                 ServerSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                ServerSocket.BeginConnect(Port, new AsyncCallback(Connected), ServerSocket);
+                Connecting = ServerSocket.BeginConnect(Port, new AsyncCallback(Connected), ServerSocket);
             }
             catch (Exception ex)
             {
@@ -49,16 +53,22 @@ namespace MelroLia.FileSecurity.Networking.Proxy
             {
                 var Length = ServerSocket.EndReceive(Result);
                 Array.Resize(ref ServerBuffer, Length);
-                ServerBuffer = Crypto.Decrypt(ServerBuffer, Properties.Settings.Default.EncryptionKey);
-
 
                 if (Length == 0)
                 {
                     Shutdown();
                 }
                 else
-                {                    
-                    ClientSocket.Send(ServerBuffer);
+                {
+                    // A message that came in more than one read decrypts once all of it is here.
+                    Pending = Pending.Concat(ServerBuffer).ToArray();
+                    try
+                    {
+                        ServerBuffer = Crypto.Decrypt(Pending, Properties.Settings.Default.EncryptionKey);
+                        Pending = new byte[0];
+                        ClientSocket.Send(ServerBuffer);
+                    }
+                    catch (CryptographicException) { }
 
                     ServerBuffer = new byte[Properties.Settings.Default.ByteSize];
                     ServerSocket.BeginReceive(ServerBuffer, 0, ServerBuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), ServerSocket);
@@ -74,6 +84,8 @@ namespace MelroLia.FileSecurity.Networking.Proxy
         {
             try
             {
+                // What the game sends before the connect is done waits for it.
+                Connecting.AsyncWaitHandle.WaitOne();
                 Buffer = Crypto.Encrypt(Buffer, Properties.Settings.Default.EncryptionKey);
                 ServerSocket.BeginSend(Buffer, 0, Buffer.Length, SocketFlags.None, new AsyncCallback(MessageSent), ServerSocket);
             }
