@@ -37,6 +37,7 @@ namespace MelroLia.FileSecurity
 			};
 			Process process = new Process();
 			process.StartInfo = startInfo;
+			process.EnableRaisingEvents = true;
 			process.Exited += new EventHandler(StartGame_Exited);
 			process.Start();
 			Utility.Shutdown();

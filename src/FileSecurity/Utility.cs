@@ -22,14 +22,15 @@ namespace MelroLia.FileSecurity
 
         public static void Error(string Message, params object[] Arguments)
         {
-            Message = string.Format(Message, Arguments);
+            // A message without arguments is shown as it is, braces and all.
+            if (Arguments.Length > 0) Message = string.Format(Message, Arguments);
 
             if (Message.Contains(GLB.LoginIP))
             {
                 Message = Message.Replace(GLB.LoginIP, "[IP]");
             }
 
-            MessageBox.Show(Message, Properties.Settings.Default.ServerName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show(Message, Properties.Settings.Default.ServerName, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         public static void Shutdown()

@@ -11,6 +11,7 @@ namespace MelroLia.FileSecurity.Networking.Security
 
 		private Socket ClientSocket;
 		private byte[] ClientBuffer;
+		private string Received = "";
 
         public Client()
         {
@@ -54,7 +55,16 @@ namespace MelroLia.FileSecurity.Networking.Security
 				var Length = ClientSocket.EndReceive(Result);
 				Array.Resize(ref ClientBuffer, Length);
 
-				var FileList = Crypto.Decrypt(System.Text.Encoding.ASCII.GetString(ClientBuffer), Properties.Settings.Default.EncryptionKey);
+				Received += System.Text.Encoding.ASCII.GetString(ClientBuffer);
+				string FileList;
+				try { FileList = Crypto.Decrypt(Received, Properties.Settings.Default.EncryptionKey); }
+				// A list that came in more than one read decrypts once all of it is here.
+				catch (Exception ex) when (Length > 0 && (ex is FormatException || ex is System.Security.Cryptography.CryptographicException))
+				{
+					ClientBuffer = new byte[Properties.Settings.Default.ByteSize];
+					ClientSocket.BeginReceive(ClientBuffer, 0, ClientBuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveList), ClientSocket);
+					return;
+				}
 				
 				var Files = FileList.Split(',');
 				var MD5List = "";
@@ -117,7 +127,11 @@ namespace MelroLia.FileSecurity.Networking.Security
                 var Buffer = System.Text.Encoding.ASCII.GetBytes(Crypto.Encrypt(Message, Properties.Settings.Default.EncryptionKey));
                 ClientSocket.BeginSend(Buffer, 0, Buffer.Length, SocketFlags.None, new AsyncCallback(MessageSent), ClientSocket);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Utility.Error(ex.Message);
+                Utility.Shutdown();
+            }
         }
 
         private void MessageSent(IAsyncResult Result)
@@ -126,7 +140,11 @@ namespace MelroLia.FileSecurity.Networking.Security
             {
                 ClientSocket.EndSend(Result);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Utility.Error(ex.Message);
+                Utility.Shutdown();
+            }
         }
     }
 }
