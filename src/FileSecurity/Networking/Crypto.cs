@@ -75,7 +75,7 @@ namespace MelroLia.FileSecurity.Networking
         public static void Encrypt(string fileIn, string fileOut, string Password)
         {
             FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            FileStream fsOut = new FileStream(fileOut, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
 
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(Password,
                 new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06,
@@ -179,7 +179,7 @@ namespace MelroLia.FileSecurity.Networking
         public static void Decrypt(string fileIn, string fileOut, string Password)
         {
             FileStream fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            FileStream fsOut = new FileStream(fileOut, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
 
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(Password,
                 new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06,
