@@ -112,12 +112,18 @@ namespace MelroLia.Methods
                 openRoot = String.Format(root, port);
 
                 WebRequest request = WebRequest.Create(openRoot);
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                HttpWebResponse response;
+                // A closed port throws: the next one is tried; the last one's error is shown.
+                try { response = (HttpWebResponse)request.GetResponse(); }
+                catch (WebException) when (port != ports[ports.Length - 1]) { continue; }
 
-                if (response != null || response.StatusCode == HttpStatusCode.OK)
+                using (response)
                 {
-                    GLB.UpdateURL(port);
-                    break;
+                    if (response != null && response.StatusCode == HttpStatusCode.OK)
+                    {
+                        GLB.UpdateURL(port);
+                        break;
+                    }
                 }
             }
 

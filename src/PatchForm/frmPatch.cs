@@ -50,6 +50,7 @@ namespace MelroLia.PatchForm
         private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             UpdateUIDefault();
+            if (e.Error != null) Program.Exit(e.Error.Message);
             ExtractPatch();
         }
         private void btnCancel_Click(object sender, EventArgs e)
@@ -174,6 +175,7 @@ namespace MelroLia.PatchForm
 
             Pen pen = new Pen(Color.DodgerBlue, height);
             g.DrawLine(pen, 0, 1, width, 1);
+            pen.Dispose();
 
             g.Dispose();
         }
