@@ -350,8 +350,12 @@ namespace MelroLia.MainForm
             }
 
             WebClient wc = new WebClient();
-            Methods.Load.VIPList();
-            Methods.Load.ServerStatus();
+            try
+            {
+                Methods.Load.VIPList();
+                Methods.Load.ServerStatus();
+            }
+            catch (WebException ex) { Error.Throw(ex.Message); return; }
 
             btnLogin.Enabled = false; string[] response; 
             string username = txtUser.Text;
@@ -370,12 +374,16 @@ namespace MelroLia.MainForm
             {
                 // Login
                 string hashed = Cryptor.GetSHA384Hash(password);
-                string postcode = string.Format(loginString, username, hashed);
-                string data = wc.DownloadString(postcode);
-                response = data.Split(new[] { delimChar });
+                string postcode = string.Format(loginString, Uri.EscapeDataString(username), hashed);
+                try
+                {
+                    string data = wc.DownloadString(postcode);
+                    response = data.Split(new[] { delimChar });
 
-                try { HandleLoginResponse(response); }
-                catch (Exception) { Error.Throw("Failed to launch the game."); }
+                    try { HandleLoginResponse(response); }
+                    catch (Exception) { Error.Throw("Failed to launch the game."); }
+                }
+                catch (WebException ex) { Error.Throw(ex.Message); }
             }
             btnLogin.Enabled = true;
             txtPass.Text = string.Empty;
@@ -563,7 +571,7 @@ namespace MelroLia.MainForm
                 System.IO.File.Delete(versionFile);
                 Application.Restart();
             }
-            catch (Exception) { }
+            catch (Exception ex) { Error.Throw(ex.Message); }
         }
         #endregion
     }
