@@ -53,7 +53,7 @@ namespace MelroLia.Tests
             foreach (string leftover in new[] { "old.tmp", "old.zip", "fol.bak" })
                 File.WriteAllText(Path.Combine(Dir, leftover), "");
 
-            WebPort = FreePort(); CheckPort = FreePort(); ProxyPort = FreePort();
+            WebPort = Harness.FreePort(); CheckPort = Harness.FreePort(); ProxyPort = Harness.FreePort();
             silent = new TcpListener(IPAddress.Loopback, 0);
             silent.Start();
             SilentPort = ((IPEndPoint)silent.LocalEndpoint).Port;
@@ -136,15 +136,6 @@ namespace MelroLia.Tests
         {
             for (int i = 0; i < 300 && !done(); i++) Thread.Sleep(100);
             Assert.True(done(), what);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 
@@ -239,7 +230,10 @@ namespace MelroLia.Tests
         {
             Environment.CurrentDirectory = args[0];
             Configure(int.Parse(args[1]), int.Parse(args[2]), int.Parse(args[3]));
-            new frmMain().txtUser.Text = args[4];
+            var main = new frmMain();
+            main.txtUser.Text = args[4];
+            // A handle, so that the steps may invoke on the main window (the patch dialog).
+            IntPtr handle = main.Handle;
             // Printed before the box closes: closing it may end the process.
             new Thread(() => { while (true) Boxes.Next(30000, Console.WriteLine); }) { IsBackground = true }.Start();
 
@@ -270,9 +264,19 @@ namespace MelroLia.Tests
             Properties.Settings.Default["LoginIP"] = "127.0.0.1";
             Properties.Settings.Default["CheckPort"] = check;
             Properties.Settings.Default["ProxyPort"] = proxy;
-            typeof(GLB).GetField("Ports").SetValue(null, new[] { web });
+            // Nothing listens on the first port: the launcher goes on to the next.
+            typeof(GLB).GetField("Ports").SetValue(null, new[] { FreePort(), web });
             if ((string)typeof(GLB).GetField("LoginIP").GetValue(null) != "127.0.0.1")
                 throw new InvalidOperationException("GLB was read before LoginIP was set");
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public static T Field<T>(object owner, string name)

@@ -1,10 +1,12 @@
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using MelroLia.FileSecurity;
+using MelroLia.FileSecurity.Networking;
 using MelroLia.FileSecurity.Networking.Security;
 using MelroLia.MainForm;
 using Xunit;
@@ -72,8 +74,14 @@ namespace MelroLia.Tests
                 // A VIP passes maintenance and reaches login.php, which refuses the password.
                 LogIn(main, "admin", "wrong");
                 Assert.Equal("Invalid Username/Password.", Boxes.Next());
+
+                // The server answers with an error: it is shown, and login can be tried again.
+                System.IO.File.Delete(System.IO.Path.Combine(Game.Info, "vip.php"));
+                LogIn(main, "player", "secret");
+                Assert.Contains("(404) Not Found", Boxes.Next());
+                Assert.True(Ui.Run(() => Harness.Field<PictureBox>(main, "btnLogin").Enabled));
             }
-            finally { Game.Serve("maint.php", "0"); }
+            finally { Game.Serve("maint.php", "0"); Game.Serve("vip.php", "admin|moderator"); }
         }
 
         [Fact]
@@ -87,6 +95,29 @@ namespace MelroLia.Tests
             client.CheckOK += passed.Set;
 
             Assert.True(passed.Wait(30000), "no CheckOK");
+
+            // A list longer than one read (ByteSize) is checked once all of it has come.
+            string[] names = Enumerable.Range(10, 16).Select(i => i + new string('n', 200)).ToArray();
+            string files = System.IO.Path.Combine(Game.Root, "server", "files");
+            try
+            {
+                foreach (string name in names)
+                {
+                    System.IO.File.WriteAllText(System.IO.Path.Combine(files, name), name);
+                    System.IO.File.WriteAllText(System.IO.Path.Combine(Game.Dir, name), name);
+                }
+                passed.Reset();
+                new Client().CheckOK += passed.Set;
+                Assert.True(passed.Wait(30000), "no CheckOK for a long list");
+            }
+            finally
+            {
+                foreach (string name in names)
+                {
+                    System.IO.File.Delete(System.IO.Path.Combine(files, name));
+                    System.IO.File.Delete(System.IO.Path.Combine(Game.Dir, name));
+                }
+            }
         }
 
         [Fact]
@@ -104,18 +135,59 @@ namespace MelroLia.Tests
         [Fact]
         public void Proxy_RelaysGameTrafficThroughTheServer()
         {
+            // A busy game server: its queue is full, so the proxy's connect waits for a retry.
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start(0);
+            int port = ((IPEndPoint)server.LocalEndpoint).Port;
+            var queued = new TcpClient("127.0.0.1", port);
+            Properties.Settings.Default["ProxyPort"] = port;
             OpenFileSecurity();
+
             // The proxy ends the launcher when the game disconnects, so the connection stays open.
             game = new TcpClient("127.0.0.1", 9010);
-            Thread.Sleep(500);
             byte[] sent = Encoding.ASCII.GetBytes("move 10 20");
             game.GetStream().Write(sent, 0, sent.Length);
+            Thread.Sleep(500);
+            server.AcceptSocket();
+            Socket proxy = server.AcceptSocket();
+            new Thread(() =>
+            {
+                var buffer = new byte[65536];
+                int length;
+                while ((length = proxy.Receive(buffer)) > 0) proxy.Send(buffer, length, SocketFlags.None);
+            }) { IsBackground = true }.Start();
 
-            var received = new byte[64];
+            Assert.Equal(sent, Read(sent.Length));
+
+            // A full buffer encrypts to more than the proxy reads at once: it comes back in two reads.
+            byte[] full = Encoding.ASCII.GetBytes(new string('x', Properties.Settings.Default.ByteSize));
+            game.GetStream().Write(full, 0, full.Length);
+            Assert.Equal(full, Read(full.Length));
+        }
+
+        private static byte[] Read(int count)
+        {
+            var received = new byte[count];
             game.ReceiveTimeout = 10000;
-            int length = game.GetStream().Read(received, 0, received.Length);
+            for (int length = 0; length < count; )
+                length += game.GetStream().Read(received, length, count - length);
+            return received;
+        }
 
-            Assert.Equal("move 10 20", Encoding.ASCII.GetString(received, 0, length));
+        [Fact]
+        public void Crypto_FileOverALongerOne_LeavesNoOldBytes()
+        {
+            string dir = Game.NewDir(), plain = System.IO.Path.Combine(dir, "plain"), cipher = System.IO.Path.Combine(dir, "sealed"), opened = System.IO.Path.Combine(dir, "opened");
+            string key = Properties.Settings.Default.EncryptionKey;
+            System.IO.File.WriteAllText(plain, "short");
+            System.IO.File.WriteAllText(cipher, new string('o', 100));
+            System.IO.File.WriteAllText(opened, new string('o', 100));
+
+            Crypto.Encrypt(plain, cipher, key);
+            Crypto.Decrypt(cipher, opened, key);
+
+            Assert.Equal(16, new System.IO.FileInfo(cipher).Length);
+            Assert.Equal("short", System.IO.File.ReadAllText(opened));
         }
     }
 }

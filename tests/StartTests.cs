@@ -64,6 +64,18 @@ namespace MelroLia.Tests
             Assert.Equal("2", Decrypted("data/Versn.fcf"));
             Assert.False(File.Exists(Path.Combine(Game.Dir, "2.zip")));
             Assert.Equal("Solvolia Online v2:: Launcher", Ui.Run(() => Harness.Field<Label>(main, "lblTitle").Text));
+
+            // No 3.zip on the server: the failed download is shown, and nothing is extracted.
+            string dir = Game.NewDir();
+            Directory.CreateDirectory(Path.Combine(dir, "data"));
+            Game.Serve("versn.php", "3");
+            try
+            {
+                string boxes = Game.Child(dir, "", "MelroLia.Methods.Check.ConnectionAddress", "MelroLia.Methods.Check.ClientVersionFile", "MelroLia.Methods.Load.ClientVersion", "MelroLia.Methods.Check.ClientVersion");
+                Assert.Contains("(404) Not Found", boxes);
+                Assert.Equal("2", Cryptor.DecryptString(File.ReadAllText(Path.Combine(dir, "data", "Versn.fcf"))));
+            }
+            finally { Game.Serve("versn.php", "2"); }
         }
 
         [Fact]
