@@ -15,8 +15,8 @@ namespace MelroLia.Methods
         {
             try
             {
-                RunMainGroup(); RunGroup1(); RunGroup2(); RunGroup3();
-                RunGroup4(); RunGroup5(); RunFinishGroup();
+                RunMainGroup(); RunFileGroup(); RunCleanupGroup(); RunVersionFileGroup();
+                RunLoadVersionGroup(); RunUpdateGroup(); RunFinishGroup();
             }
             catch (Exception e) { Error.Throw(e.Message); }
         }
@@ -27,7 +27,7 @@ namespace MelroLia.Methods
             Check.ConnectionAddress();
         }
 
-        static void RunGroup1()
+        static void RunFileGroup()
         {
             Check.DataFolder();
             Check.ConfigFile();
@@ -35,25 +35,25 @@ namespace MelroLia.Methods
             Check.ZipLibFile();
         }
 
-        static void RunGroup2()
+        static void RunCleanupGroup()
         {
             Check.LeftoverPatchFiles();
             Check.BackupFile();
         }
 
-        static void RunGroup3()
+        static void RunVersionFileGroup()
         {
             Check.LauncherVersionFile();
             Check.ClientVersionFile();
         }
 
-        static void RunGroup4()
+        static void RunLoadVersionGroup()
         {
             Load.LauncherVersion();
             Load.ClientVersion();
         }
 
-        static void RunGroup5()
+        static void RunUpdateGroup()
         {
             Check.LauncherVersion();
             Check.ClientVersion();
