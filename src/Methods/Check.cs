@@ -54,8 +54,6 @@ namespace MelroLia.Methods
             string dateFile = GLB.DateFile;
             string firstDate = GLB.FirstDate;
 
-            string key = GLB.SharedSecret;
-
             if (!File.Exists(dateFile))
             {
                 string encrypted = Cryptor.EncryptString(firstDate);
@@ -80,8 +78,6 @@ namespace MelroLia.Methods
             string versionFile = GLB.VersionFile;
             string firstVersion = GLB.FirstVersion;
 
-            string key = GLB.SharedSecret;
-
             if (!File.Exists(versionFile))
             {
                 string encrypted = Cryptor.EncryptString(firstVersion);
@@ -104,11 +100,8 @@ namespace MelroLia.Methods
             string openRoot = root;
             int[] ports = GLB.Ports;
 
-            int port;
-
-            foreach (int i in ports)
+            foreach (int port in ports)
             {
-                port = i;
                 openRoot = String.Format(root, port);
 
                 WebRequest request = WebRequest.Create(openRoot);
@@ -152,7 +145,6 @@ namespace MelroLia.Methods
             //Just in case data folder does not exst, create it
             Directory.CreateDirectory(dataDir);
         }
-        #region NEW
         public static void InstanceExists()
         {
             Thread instanceChecker = new Thread(OccupyInstance);
@@ -220,6 +212,5 @@ namespace MelroLia.Methods
                 client.DownloadFile(dllDir, ionicFile);
             }
         }
-        #endregion
     }
 }

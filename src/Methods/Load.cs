@@ -11,8 +11,6 @@ namespace MelroLia.Methods
         {
             string dateFile = GLB.DateFile;
 
-            string key = GLB.SharedSecret;
-
             try
             {
                 string encrypted = File.ReadAllText(dateFile);
@@ -29,8 +27,6 @@ namespace MelroLia.Methods
         public static void ClientVersion()
         {
             string versionFile = GLB.VersionFile;
-
-            string key = GLB.SharedSecret;
 
             try
             {
@@ -53,7 +49,7 @@ namespace MelroLia.Methods
             WebClient client = new WebClient();
             string resultStr = client.DownloadString(statusDir);
 
-            bool result = resultStr == "0" ? true : false;
+            bool result = resultStr == "0";
 
             Settings.In.SetServerStatus(result);
         }
@@ -65,18 +61,18 @@ namespace MelroLia.Methods
             WebClient client = new WebClient();
 
             string resultRaw = client.DownloadString(vipDir);
-            string[] resultFormatted = resultRaw.Split((vipSplit));
+            string[] resultFormatted = resultRaw.Split(vipSplit);
 
             Settings.In.SetVIPList(resultFormatted);
         }
         public static void User()
         {
-            string usere = "USER=";
+            string defaultUser = "USER=";
 
             string configFile = GLB.ConfigFile;
             string fileContents = File.ReadAllText(configFile);
 
-            string result = fileContents.Replace(usere, "");
+            string result = fileContents.Replace(defaultUser, "");
 
             Settings.In.SetUser(result);
         }
