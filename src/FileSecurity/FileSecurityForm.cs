@@ -30,7 +30,7 @@ namespace MelroLia.FileSecurity
 		}
 		private void FileCheck_CheckOK()
 		{
-			string arguments = string.Format("-osk_server {0} -osk_token {1} -osk_store {2}", GLB.LoginIP, Program.Token, Program.Store);
+			string arguments = string.Format(GLB.GameString, GLB.LoginIP, Program.Token, Program.Store);
 			ProcessStartInfo startInfo = new ProcessStartInfo(Program.LocalPath + GLB.ClientExe, arguments)
 			{
 				UseShellExecute = false

@@ -363,12 +363,12 @@ namespace MelroLia.MainForm
             bool serverStat = Settings.In.ServerOnline;
             string[] vipList = Settings.In.VIPList;
             string loginString = GLB.LoginString;
-            char delimChar = '#';
+            char loginSplit = GLB.LOGIN_SPLIT;
 
             // VIP Access
             if (!serverStat && !vipList.Contains(username))
             { 
-                Error.Throw("Server is under maintenance."); 
+                Error.Throw(Error.FAIL_CONN_MAINT); 
             }
             else
             {
@@ -378,10 +378,10 @@ namespace MelroLia.MainForm
                 try
                 {
                     string data = wc.DownloadString(postcode);
-                    response = data.Split(new[] { delimChar });
+                    response = data.Split(new[] { loginSplit });
 
                     try { HandleLoginResponse(response); }
-                    catch (Exception) { Error.Throw("Failed to launch the game."); }
+                    catch (Exception) { Error.Throw(Error.FAIL_START_GAME); }
                 }
                 catch (WebException ex) { Error.Throw(ex.Message); }
             }

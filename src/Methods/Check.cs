@@ -45,7 +45,7 @@ namespace MelroLia.Methods
             else if (localVersion > webVersion)
             {
                 File.Delete(versionFile);
-                Program.Exit("Version file has been modified.");
+                Program.Exit(Error.INVALD_VER);
             }
         }
 
@@ -92,7 +92,7 @@ namespace MelroLia.Methods
             Process[] processes = Process.GetProcessesByName(processName);
 
             if (processes.Length > 0)
-                Program.Exit("The game client is already running.");
+                Program.Exit(Error.CLN_RUNNING);
         }
         public static string ConnectionAddress()
         {
@@ -197,7 +197,7 @@ namespace MelroLia.Methods
 
             if (!File.Exists(clientExe))
             {
-                Program.Exit("Your client is corrupt.");
+                Program.Exit(Error.INVALD_CLN);
             }
         }
         public static void ZipLibFile()

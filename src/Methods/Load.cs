@@ -21,7 +21,7 @@ namespace MelroLia.Methods
             catch (Exception)
             {
                 File.Delete(dateFile);
-                Program.Exit("Date file has been modified.");
+                Program.Exit(Error.INVALD_DATE);
             }
         }
         public static void ClientVersion()
@@ -39,7 +39,7 @@ namespace MelroLia.Methods
             catch (Exception)
             {
                 File.Delete(versionFile);
-                Program.Exit("Version file has been modified.");
+                Program.Exit(Error.INVALD_VER);
             }
         }
         public static void ServerStatus()

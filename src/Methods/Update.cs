@@ -33,7 +33,7 @@ namespace MelroLia.Methods
             catch (Exception)
             {
                 File.Delete(currExePath); File.Move(bakExePath, currExePath);
-                Error.Throw("Something went wrong while updating launcher.");
+                Error.Throw(Error.L_UP_FAIL);
             }
             finally
             {

@@ -21,20 +21,20 @@ namespace MelroLia.OptionsForm
         void btnConfirm_Click(object sender, EventArgs e)
         {
             try { WriteOptions(); }
-            catch (Exception) { Error.Throw("Failed to save options."); }
+            catch (Exception) { Error.Throw(Error.FAIL_WRITE_OPT); }
             finally { btnCancel.PerformClick(); }
         }
 
         void Form_Load(object sender, EventArgs e)
         {
             try { LoadLocalVersion(); GetScreenBounds(); ReadOptions(); }
-            catch (Exception) { Error.Throw("Failed to read options."); btnCancel.PerformClick(); }
+            catch (Exception) { Error.Throw(Error.FAIL_READ_OPT); btnCancel.PerformClick(); }
         }
 
         void cbSizes_TextChanged(object sender, EventArgs e)
         {
             string resolution = cbSizes.Text.Replace(" <", "");
-            char delimeter = 'x'; string[] pieces = resolution.Split(delimeter);
+            char optSplit = GLB.OPT_SPLIT; string[] pieces = resolution.Split(optSplit);
             if (resolution == "") return;
             string width = pieces[0];
             string height = pieces[1];

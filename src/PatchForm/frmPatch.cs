@@ -131,7 +131,7 @@ namespace MelroLia.PatchForm
             }
             catch (Exception)
             {
-                Program.Exit("A problem occured while extracting.");
+                Program.Exit(Utilities.Error.FAIL_EXTRACT);
             }
 
             File.Delete(patchFile);
