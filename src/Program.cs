@@ -27,7 +27,7 @@ namespace MelroLia
             Assembly myAssembly = Assembly.GetExecutingAssembly();
 
             object[] myAttributeArray = myAssembly.GetCustomAttributes(typeof(GuidAttribute), false);
-            string guidString = ((GuidAttribute)myAttributeArray.GetValue(0)).Value.ToString();
+            string guidString = ((GuidAttribute)myAttributeArray[0]).Value;
             string mutexName = string.Format("Global\\{{{0}}}", guidString);
             AppInstance = new Mutex(false, mutexName);
 

@@ -527,7 +527,7 @@ namespace MelroLia.MainForm
         }
         void frmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (e.CloseReason.ToString() == "ApplicationExitCall") return;
+            if (e.CloseReason == CloseReason.ApplicationExitCall) return;
             e.Cancel = true; Program.Exit(null);
         }
         void lblTitle_MouseDown(object sender, MouseEventArgs e)

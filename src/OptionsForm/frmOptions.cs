@@ -247,8 +247,7 @@ namespace MelroLia.OptionsForm
         void LoadLocalVersion()
         {
             int localVer = Settings.In.LocalVersion;
-            string labelVer = localVer.ToString();
-            labelVer = localVer > 0 ? "v" + localVer : "";
+            string labelVer = localVer > 0 ? "v" + localVer : "";
             lblVersion.Text = labelVer;
         }
         #endregion

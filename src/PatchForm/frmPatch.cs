@@ -34,7 +34,7 @@ namespace MelroLia.PatchForm
         }
         private void zipFile_ExtractProgress(object sender, ExtractProgressEventArgs e)
         {
-            if (e.EventType.ToString() == "Extracting_BeforeExtractEntry")
+            if (e.EventType == ZipProgressEventType.Extracting_BeforeExtractEntry)
             {
                 int total = e.EntriesTotal;
                 int part = e.EntriesExtracted;
