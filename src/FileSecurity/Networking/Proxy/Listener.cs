@@ -9,7 +9,7 @@ namespace MelroLia.FileSecurity.Networking.Proxy
         private Socket ClientSocket;
         private byte[] ClientBuffer;
 
-        private Server ServerSocket;
+        private Server ServerConnection;
 
         public Listener()
         {
@@ -38,7 +38,7 @@ namespace MelroLia.FileSecurity.Networking.Proxy
             {
                 ClientSocket = ListenSocket.EndAccept(Result);
 
-                ServerSocket = new Server(this);
+                ServerConnection = new Server(this);
 
                 ClientBuffer = new byte[Properties.Settings.Default.ByteSize];
                 ClientSocket.BeginReceive(ClientBuffer, 0, ClientBuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), ClientSocket);
@@ -63,7 +63,7 @@ namespace MelroLia.FileSecurity.Networking.Proxy
                 }
                 else
                 {
-                    ServerSocket.Send(ClientBuffer);
+                    ServerConnection.Send(ClientBuffer);
 
                     ClientBuffer = new byte[Properties.Settings.Default.ByteSize];
                     ClientSocket.BeginReceive(ClientBuffer, 0, ClientBuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), ClientSocket);

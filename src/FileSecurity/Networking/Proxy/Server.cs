@@ -12,13 +12,13 @@ namespace MelroLia.FileSecurity.Networking.Proxy
         private byte[] Pending = new byte[0];
         private IAsyncResult Connecting;
 
-        private Listener ClientSocket;
+        private Listener ClientListener;
 
-        public Server(Listener HandleSocket)
+        public Server(Listener HandleListener)
         {
             try
             {
-                ClientSocket = HandleSocket;
+                ClientListener = HandleListener;
 
                 var IP = System.Net.IPAddress.Parse(GLB.LoginIP);
                 var Port = new System.Net.IPEndPoint(IP, MelroLia.Properties.Settings.Default.ProxyPort);
@@ -66,7 +66,7 @@ namespace MelroLia.FileSecurity.Networking.Proxy
                     {
                         ServerBuffer = Crypto.Decrypt(Pending, Properties.Settings.Default.EncryptionKey);
                         Pending = new byte[0];
-                        ClientSocket.Send(ServerBuffer);
+                        ClientListener.Send(ServerBuffer);
                     }
                     catch (CryptographicException) { }
 
@@ -107,7 +107,7 @@ namespace MelroLia.FileSecurity.Networking.Proxy
             {
                 ServerSocket.Shutdown(SocketShutdown.Both);
                 ServerSocket.Close();
-                if (ClientSocket != null) ServerSocket.Dispose();
+                if (ClientListener != null) ServerSocket.Dispose();
             }
             catch { }
         }
