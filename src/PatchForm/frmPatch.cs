@@ -72,7 +72,7 @@ namespace MelroLia.PatchForm
         #endregion
 
         #region Methods
-        private void DefinePublicVariables()
+        private void DefineVariables()
         {
             localVersion = Settings.In.LocalVersion;
             patchesURL = GLB.PatchesURL;
@@ -247,7 +247,7 @@ namespace MelroLia.PatchForm
         public frmPatch()
         {
             InitializeComponent();
-            DefinePublicVariables();
+            DefineVariables();
             CreateClassInstances();
             CreateEventHandlers();
         }
